@@ -42,6 +42,7 @@ public class BigWindowObject : MonoBehaviour
     void Start()
     {
         GetDisplayInfo();
+        MoveWindow();
     }
 
     public void MoveWindow()

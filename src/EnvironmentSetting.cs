@@ -11,6 +11,7 @@ public class EnvironmentSetting: MonoBehaviour
     public static int WindowLeft;
     public static int WindowTop;
     public static float PlayBack;
+    public static string MqttHost;
     public static LocalSetting setting; 
     [XmlRoot("LocalSetting")]
     public class LocalSetting
@@ -22,6 +23,7 @@ public class EnvironmentSetting: MonoBehaviour
         public int WindowLeft ;
         public int WindowTop ;
         public float PlayBack = 1f;
+        public string MqttHost = "tcp://203.0.113.10:1883";
 
         string path = "";
 
@@ -66,6 +68,7 @@ public class EnvironmentSetting: MonoBehaviour
         WindowLeft = setting.WindowLeft;
         WindowTop = setting.WindowTop;
         PlayBack = setting.PlayBack;
+        MqttHost = setting.MqttHost;
     }
 
     public static void Update() {

@@ -11,7 +11,7 @@ public class Init : MonoBehaviour
         EnvironmentSetting.Init();
         string[] args = System.Environment.GetCommandLineArgs();
 
-        for (int i = 0; i < args.Length; i++)
+        for (int i = 1; i < args.Length; i++)
         {
             Debug.Log ("ARG " + i + ": " + args[i]);
             StartArg = args[i];

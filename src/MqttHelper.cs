@@ -19,7 +19,7 @@ public class MqttHelper : MonoBehaviour
 
     void Start()
     {
-        _client = MqttClientFactory.CreateClient(this.host, Guid.NewGuid().ToString(), this.user, this.pwd);
+        _client = MqttClientFactory.CreateClient(EnvironmentSetting.MqttHost, Guid.NewGuid().ToString(), this.user, this.pwd);
         _client.Connected += new ConnectionDelegate(_client_Connected);
         _client.ConnectionLost += new ConnectionDelegate(_client_ConnectionLost);
         _client.PublishArrived += new PublishArrivedDelegate(_client_PublishArrived);
