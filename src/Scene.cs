@@ -7,7 +7,7 @@ using RenderHeads.Media.AVProVideo;
 public class Scene : MonoBehaviour
 {
     public static Scene Instance;
-    public Texture2D LoadTexture = new Texture2D(0, 0);
+    public Texture2D LoadTexture;
     public GameObject VideoObj;
     public GameObject ImageObj;
     public MediaPlayer MediaPlayer;
@@ -66,6 +66,7 @@ public class Scene : MonoBehaviour
 
     private void DownloadImages(string url)
     {
+        Destroy(LoadTexture);
         LoadTexture = new Texture2D(4000, 2000);
         HTTPRequest request = new HTTPRequest (new Uri (url), (req, resp) =>
         {

@@ -27,6 +27,12 @@ public class Object
     {
         target.kept = true;
     }
+
+    public static void Destroy(Object obj)
+    {
+        if (obj is Texture2D texture)
+            texture.data = null;
+    }
 }
 
 public class GameObject : Object

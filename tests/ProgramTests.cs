@@ -82,6 +82,9 @@ public class ProgramTests
         Assert.True(scene.ImageObj.activeSelf);
         Assert.False(scene.VideoObj.activeSelf);
         Assert.Equal(new byte[] { 1, 2 }, scene.ImageSphere.material.mainTexture.data);
+        Texture2D shown = scene.ImageSphere.material.mainTexture;
+        scene.Open("{\"path\":\"" + file + "\"}");
+        Assert.Null(shown.data);
     }
 
     [Fact]
