@@ -69,7 +69,7 @@ public class BigWindowObject : MonoBehaviour
         sensorinfo.AppendFormat("{0} Displays\r\n", displays.Count);
         for (int i = 0; i < displays.Count; ++i)
         {
-            sensorinfo.AppendFormat("Display[{0}] {1} {2}", i, displays[i].DevieName, displays[i].Flags);
+            sensorinfo.AppendFormat("Display[{0}] {1} {2}", i, displays[i].DeviceName, displays[i].Flags);
 
             sensorinfo.AppendFormat(" ({0}, {1}) {2} x {3}\r\n",
                                         displays[i].MonitorArea.left,

@@ -38,7 +38,7 @@ public static class WindowsAPI
 
     public class DisplayInfo
     {
-        public string DevieName;
+        public string DeviceName;
         public int Flags;
         public RECT MonitorArea;
         public int ScreenWidth, ScreenHeight;
@@ -120,7 +120,7 @@ public static class WindowsAPI
             GetMonitorInfo(monitor, ref mi);
             displays.Add(new DisplayInfo
             {
-                DevieName = mi.szDevice,
+                DeviceName = mi.szDevice,
                 Flags = mi.dwFlags,
                 MonitorArea = mi.rcMonitor,
                 ScreenWidth = mi.rcMonitor.right - mi.rcMonitor.left,
