@@ -47,16 +47,7 @@ public class BigWindowObject : MonoBehaviour
 
     public void MoveWindow()
     {
-        float width = EnvironmentSetting.WindowWidth;
-        float height = EnvironmentSetting.WindowHeight;
-        float left = EnvironmentSetting.WindowLeft;
-        float top = EnvironmentSetting.WindowTop;
-        Rect windowrect = new Rect(left,
-                              top,
-                              width,
-                              height
-                              );
-        WindowManager.WindowsAPI.MoveWindow((int)windowrect.x, (int)windowrect.y, (int)windowrect.width, (int)windowrect.height);
+        WindowManager.WindowsAPI.MoveWindow(EnvironmentSetting.WindowLeft, EnvironmentSetting.WindowTop, EnvironmentSetting.WindowWidth, EnvironmentSetting.WindowHeight);
     }
     public string GetDisplayInfo()
     {

@@ -119,8 +119,6 @@ public class Texture2D : Object
     }
 }
 
-public record struct Rect(float x, float y, float width, float height);
-
 public static class Screen
 {
     public static int width = 1920, height = 1080;
