@@ -66,7 +66,7 @@ public class MqttHelper : MonoBehaviour
     private bool _client_PublishArrived(object sender, PublishArrivedArgs e)
     {
         if (!isInvoke) {
-            data = (string)e.Payload;
+            data = e.Payload;
             topic = e.Topic;
             isInvoke = true;
         }
