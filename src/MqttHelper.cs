@@ -8,9 +8,9 @@ public class MqttHelper : MonoBehaviour
     private string user = "<MQTT_USER>";
     private string pwd = "<MQTT_PASSWORD>";
 
-    string sample1 = "{\"type\":0,\"path\":\"C:/Users/User/Downloads/臺灣府城隍廟/臺灣府城隍廟_01.jpg\",\"title\":\"title\",\"body\":\"body\"}";
+    string openSample = "{\"type\":0,\"path\":\"C:/Users/User/Downloads/臺灣府城隍廟/臺灣府城隍廟_01.jpg\",\"title\":\"title\",\"body\":\"body\"}";
 
-    string sample2 = "{\"dir\":1,\"PlayOrPause\":false,\"ChangeSide\":false,\"f\":0}";
+    string controlSample = "{\"dir\":1,\"PlayOrPause\":false,\"ChangeSide\":false,\"f\":0}";
 
     private IMqtt _client;
     bool isInvoke = false;
@@ -41,9 +41,9 @@ public class MqttHelper : MonoBehaviour
     private void Update()
     {
         if (Input.GetKeyDown(KeyCode.Q))
-            this.Publish("braranor/270/vr/open", sample1);
+            this.Publish("braranor/270/vr/open", openSample);
         if (Input.GetKeyDown(KeyCode.E))
-            this.Publish("braranor/270/vr/control", sample2);
+            this.Publish("braranor/270/vr/control", controlSample);
         if( !_client.IsConnected )
             _client.Connect(true);
 
