@@ -51,18 +51,18 @@ public class BigWindowObject : MonoBehaviour
     }
     public string GetDisplayInfo()
     {
-        StringBuilder sensorinfo = new StringBuilder();
-        sensorinfo.AppendFormat("UnityEngine.Screen: {0} x {1}\r\n", Screen.width, Screen.height);
+        StringBuilder displayinfo = new StringBuilder();
+        displayinfo.AppendFormat("UnityEngine.Screen: {0} x {1}\r\n", Screen.width, Screen.height);
 
         WindowManager.WindowsAPI.DisplayInfoCollection displays = WindowManager.WindowsAPI.GetDisplays();
 
 
-        sensorinfo.AppendFormat("{0} Displays\r\n", displays.Count);
+        displayinfo.AppendFormat("{0} Displays\r\n", displays.Count);
         for (int i = 0; i < displays.Count; ++i)
         {
-            sensorinfo.AppendFormat("Display[{0}] {1} {2}", i, displays[i].DeviceName, displays[i].Flags);
+            displayinfo.AppendFormat("Display[{0}] {1} {2}", i, displays[i].DeviceName, displays[i].Flags);
 
-            sensorinfo.AppendFormat(" ({0}, {1}) {2} x {3}\r\n",
+            displayinfo.AppendFormat(" ({0}, {1}) {2} x {3}\r\n",
                                         displays[i].MonitorArea.left,
                                         displays[i].MonitorArea.top,
                                         displays[i].ScreenWidth,
@@ -70,9 +70,9 @@ public class BigWindowObject : MonoBehaviour
                                         );
         }
 
-        Debug.Log(sensorinfo.ToString());
+        Debug.Log(displayinfo.ToString());
 
-        return sensorinfo.ToString();
+        return displayinfo.ToString();
     }
 
     void Update()
